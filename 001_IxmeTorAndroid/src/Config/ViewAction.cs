@@ -1,0 +1,9 @@
+namespace IxmeTor.Android.Config
+{
+	public enum ViewAction
+	{
+		ViewCreated,
+		ViewStoped,
+		ViewDestroyed
+	}
+}
