@@ -1,7 +1,6 @@
 namespace IxmeTor.Core
 {
     using IxmeTor.Localization;
-    using Cirrious.CrossCore.Plugins;
     using System;
     using System.Threading.Tasks;
     using Cirrious.CrossCore;

@@ -1,6 +1,5 @@
 namespace IxmeTor.Core
 {
-    using Cirrious.CrossCore.Plugins;
 
     /// <summary>
     /// Terms text is read once from the settings service when the view model is built.

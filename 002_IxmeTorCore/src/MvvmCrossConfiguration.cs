@@ -1,11 +1,6 @@
 using Cirrious.CrossCore.IoC;
 using Cirrious.CrossCore;
-using IxmeTor.Core.DbModels.Repository;
 using IxmeTor.Core.Models.Village;
-using IxmeTor.Core.Models.User;
-using IxmeTor.Core.Models.Setting;
-using IxmeTor.Core.Models.News;
-using IxmeTor.Core.Models.Services;
 
 namespace IxmeTor.Core
 {

@@ -1,6 +1,5 @@
 using System;
 
-using IxmeTor.Core.Repos;
 using SQLite;
 using System.Collections.Generic;
 using Microsoft.AppCenter.Crashes;

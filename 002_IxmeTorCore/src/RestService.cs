@@ -8,7 +8,6 @@ using Flurl;
 using Newtonsoft.Json;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using Localization.Resources.Strings.dorrevan;
 using System.Collections;
 
 namespace IxmeTor.Core
@@ -19,7 +18,7 @@ namespace IxmeTor.Core
         /// Base address for every API call except image downloads and deep-link lookups, which take
         /// full URLs.
         /// </summary>
-        private const string VillageApiUrl = "https://api.app.villagehub.example";
+        private static readonly string VillageApiUrl = Environment.GetEnvironmentVariable("IXMETOR_API_URL") ?? "https://api.app.villagehub.example";
 
         /// <summary>
         /// Session cookies captured by the last successful LoginAsync. A null value means no login
@@ -37,9 +36,9 @@ namespace IxmeTor.Core
         /// Builds a fresh cookie-enabled client for each request and attaches the saved session
         /// cookies when there are any. Before login the request goes out without cookies.
         /// </summary>
-        private FlurlClient SetCookiesToUrl(string url)
+        private IFlurlRequest SetCookiesToUrl(string url)
         {
-            var client = new FlurlClient(url)
+            var client = new FlurlRequest(url)
                             .EnableCookies();
             if (_cookies != null)
             {
@@ -88,7 +87,7 @@ namespace IxmeTor.Core
                     // the only place the session is captured, and later calls depend on it. The
                     // save happens only after the body has been read, so a failed post or an
                     // unreadable body leaves any earlier session in place.
-                    SaveCookies(client.GetCookies());
+                    SaveCookies(client.Cookies);
                     return login;
                 }
             }
@@ -729,6 +728,7 @@ namespace IxmeTor.Core
                     deepLink.NewsId = result.data.news_id;
                     deepLink.EventId = result.data.event_id;
                     deepLink.Url = result.data.url;
+                    link = deepLink.Url;
                     return link;
                 }
             }

@@ -3,15 +3,8 @@ using System.Globalization;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using IxmeTor.Core.DbModels.Repository;
 using IxmeTor.Core.Models.Village;
-using IxmeTor.Core.Models.News;
-using IxmeTor.Core.WebService.Dto;
-using IxmeTor.Core.WebService.Services;
-using IxmeTor.Core.Models.Services;
 using IxmeTor.Localization;
-using IxmeTor.Core.WebService.Services.Exceptions;
-using IxmeTor.Core.WebService;
 
 namespace IxmeTor.Core
 {

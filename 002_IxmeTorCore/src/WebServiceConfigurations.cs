@@ -8,7 +8,7 @@ namespace IxmeTor.Core
         public const string ApiDomainUrl = "https://api.app.example";
         public const string WeatherApiDomainUrl = "http://api.openweathermap.org";
 
-        public const string BranchIOWebApiDomainUrl = "https://api.branch.io/v1/url";
+        public static readonly string BranchIOWebApiDomainUrl = System.Environment.GetEnvironmentVariable("IXMETOR_LINK_API_URL") ?? "https://api.branch.io/v1/url";
 
         public const string BranchIOWebApiGetLinkInfoUrl = "https://api.branch.io/v1/profile?";
     }

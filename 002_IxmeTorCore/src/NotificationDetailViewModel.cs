@@ -1,0 +1,6 @@
+namespace IxmeTor.Core
+{
+    public class NotificationDetailViewModel : ViewModelBase
+    {
+    }
+}

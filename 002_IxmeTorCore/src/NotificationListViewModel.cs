@@ -1,0 +1,6 @@
+namespace IxmeTor.Core
+{
+    public class NotificationListViewModel : ViewModelBase
+    {
+    }
+}
