@@ -27,18 +27,24 @@ namespace IxmeTor.Core
         /// </summary>
         private IDictionary<string, Cookie> _cookies;
 
+        /// <summary>
+        /// This instance's own client. A FlurlRequest without one uses Flurl's shared client for the
+        /// host, whose cookies every instance and every plain call to that host would share.
+        /// </summary>
+        private readonly IFlurlClient _client = new FlurlClient();
+
         public RestService()
         {
 
         }
 
         /// <summary>
-        /// Builds a fresh cookie-enabled client for each request and attaches the saved session
-        /// cookies when there are any. Before login the request goes out without cookies.
+        /// Builds a cookie-enabled request on this instance's own client and attaches the saved
+        /// session cookies when there are any. Before login the request goes out without cookies.
         /// </summary>
         private IFlurlRequest SetCookiesToUrl(string url)
         {
-            var client = new FlurlRequest(url)
+            var client = url.WithClient(_client)
                             .EnableCookies();
             if (_cookies != null)
             {
