@@ -1,7 +1,6 @@
 using IxmeTor.Core;
 using Android.App;
 using Android.Content.Res;
-using IxmeTor.Core.Constants;
 using SQLite;
 
 using System;

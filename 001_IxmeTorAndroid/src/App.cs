@@ -1,5 +1,4 @@
 using Android.Content;
-using Cirrious.CrossCore.Converters;
 using IxmeTor.Core;
 using Cirrious.CrossCore;
 

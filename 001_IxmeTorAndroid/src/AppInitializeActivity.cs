@@ -15,7 +15,6 @@ using Cirrious.CrossCore;
 using Newtonsoft.Json;
 using IxmeTor.Core;
 using IxmeTor.Localization;
-using IxmeTor.Util;
 using IxmeTor.Core.Models.Village;
 using System.Collections.Generic;
 
@@ -235,7 +234,7 @@ namespace IxmeTor.Android
                             var path = this.referringLink;
                             // The raw link is appended to the query unencoded; a link holding its
                             // own query string changes how the request parameters are split.
-                            var urlQueryString = "https://api.branch.io/v1/url?url=" + path + "&branch_key=" + branchKey;
+                            var urlQueryString = WebServiceConfigurations.BranchIOWebApiDomainUrl + "?url=" + path + "&branch_key=" + branchKey;
 
                             villageService.GetDeepLinkInfo(urlQueryString).ContinueWith(t =>
                             {
@@ -305,17 +304,17 @@ namespace IxmeTor.Android
 
             CultureInfo culture = null;
 
-            if (languageSettingViewModel.CurrentLanguageCode != LanguageCode.NotSet)
+            if (languageSettingViewModel.CurrentLanguageCode != LanguageCode.Default)
             {                
                 switch (languageSettingViewModel.CurrentLanguageCode)
                 {
-                    case LanguageCode.DEUTSCH:
+                    case LanguageCode.German:
                         culture = new CultureInfo("de");
                         break;
-                    case LanguageCode.DANISH:
+                    case LanguageCode.Danish:
                         culture = new CultureInfo("da");
                         break;
-                    case LanguageCode.ENGLISH:
+                    case LanguageCode.English:
                         culture = new CultureInfo("en-GB");
                         break;
                     default:
@@ -394,16 +393,16 @@ namespace IxmeTor.Android
             if (string.Equals(lang, "da", StringComparison.InvariantCultureIgnoreCase))
             {
                 culture = new CultureInfo("da");
-                languageCode = LanguageCode.DANISH;
+                languageCode = LanguageCode.Danish;
             }
             else if (string.Equals(lang, "de", StringComparison.InvariantCultureIgnoreCase))
             {
                 culture = new CultureInfo("de");
-                languageCode = LanguageCode.DEUTSCH;
+                languageCode = LanguageCode.German;
             }
             else
             {
-                languageCode = LanguageCode.ENGLISH;
+                languageCode = LanguageCode.English;
                 culture = new CultureInfo("en-GB");
             }
 

@@ -15,7 +15,6 @@ using Android.Support.V7.Widget;
 using Android.Widget;
 using Android.Net;
 using Android.Util;
-using IxmeTor.Android.Fragments;
 using Android.Content;
 using Android.Gms.Common;
 using IxmeTor.Localization;

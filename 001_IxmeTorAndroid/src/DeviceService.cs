@@ -4,7 +4,6 @@ using Android.OS;
 using Android.Telephony;
 using IxmeTor.Core;
 using Android.App;
-using IxmeTor.Util;
 
 namespace IxmeTor.Android
 {

@@ -3,7 +3,6 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
-using Android.Preferences;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
@@ -113,13 +112,13 @@ namespace IxmeTor.Android
             switch (position)
             {
                 case 0:
-                    SetCurrentLanguage(LanguageCode.da);
+                    SetCurrentLanguage(LanguageCode.Danish);
                     break;
                 case 1:
-                    SetCurrentLanguage(LanguageCode.de);
+                    SetCurrentLanguage(LanguageCode.German);
                     break;
                 case 2:
-                    SetCurrentLanguage(LanguageCode.en);
+                    SetCurrentLanguage(LanguageCode.English);
                     break;
                 default:
                     break;

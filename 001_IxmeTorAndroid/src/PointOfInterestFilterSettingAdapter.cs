@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Android.App;
 using Android.Content;
 using Android.Graphics;
-using Android.Locations;
 using Android.OS;
 using Android.Runtime;
 using Android.Support.V7.Widget;

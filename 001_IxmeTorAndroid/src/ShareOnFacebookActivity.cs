@@ -10,7 +10,6 @@ using Android.Support.V4.App;
 using Android.Views;
 using Android.Widget;
 using Android.Content;
-using Android.Views.InputMethods;
 using Java.Security;
 using Android.Content.PM;
 using Android.Util;

@@ -9,7 +9,6 @@ using Cirrious.CrossCore;
 using IxmeTor.Core;
 using System;
 using IxmeTor.Android.Events;
-using IxmeTor.Util;
 using System.ComponentModel;
 using Microsoft.AppCenter.Analytics;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Android.App;
 using Android.Content;
-using Android.Locations;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;

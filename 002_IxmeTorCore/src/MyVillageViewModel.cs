@@ -1,3 +1,5 @@
+using System.Threading.Tasks;
+
 namespace IxmeTor.Core
 {
     public class MyVillageViewModel : ViewModelBase
@@ -9,9 +11,22 @@ namespace IxmeTor.Core
             this.villageService = villageService;
         }
 
+        /// <summary>
+        /// The village kept on the device; null until one is chosen.
+        /// </summary>
+        public Village CurrentVillage
+        {
+            get { return this.villageService.GetCurrentVillage(); }
+        }
+
         public bool CheckCookieAuthen()
         {
             return this.villageService.CheckCookieAuthen();
+        }
+
+        public Task<Weather> GetWeatherForVillageAsync(Village village)
+        {
+            return this.villageService.GetWeatherForVillageAsync(village);
         }
     }
 }
