@@ -238,7 +238,8 @@ namespace IxmeTor.Android
 
                             villageService.GetDeepLinkInfo(urlQueryString).ContinueWith(t =>
                             {
-                                DeepLink deeplink = t.Result;
+                                // A link the service does not know fails the lookup and opens the main screen.
+                                DeepLink deeplink = t.IsFaulted ? null : t.Result;
 
                                 if (deeplink != null)
                                 {

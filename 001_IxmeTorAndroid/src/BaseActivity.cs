@@ -189,6 +189,7 @@ namespace IxmeTor.Android
 
             mDrawerLayout = FindViewById<global::Android.Support.V4.Widget.DrawerLayout>(Resource.Id.DrawerLayout);
             mRightSideMenuDrawer = FindViewById<ListView>(Resource.Id.RightSideMenuDrawer);
+            mRightSideMenuDrawer.Tag = 0; // CustomActionBarDrawerToggle reacts to drawers tagged 0
 
             mRightSideMenuDrawer.OnItemClickListener = this;
             

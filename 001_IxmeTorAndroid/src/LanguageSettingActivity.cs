@@ -131,10 +131,8 @@ namespace IxmeTor.Android
             // Logs the enum name, for example "da", as the language parameter.
             bundleTracking.PutString("language", languageCode.ToString());
             firebaseAnalytics.LogEvent("change_language_selection", bundleTracking);
-            // The save is not awaited, so the main screen may open before the language is stored.
-            languageSettingViewModel.SaveCurrentLanguageAsync(languageCode);
-
-            ActivityController.ShowMainScreen(this);
+            // The main screen opens once the language is saved, so its texts are in that language.
+            languageSettingViewModel.SaveCurrentLanguageAsync(languageCode).ContinueWith(t => RunOnUiThread(() => ActivityController.ShowMainScreen(this)));
         }
         #endregion
     }

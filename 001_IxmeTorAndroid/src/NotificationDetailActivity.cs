@@ -4,6 +4,7 @@ using Android.OS;
 using Android.Widget;
 using Cirrious.CrossCore;
 using IxmeTor.Core;
+using Notification = IxmeTor.Core.Notification;
 using IxmeTor.Localization;
 
 namespace IxmeTor.Android

@@ -6,6 +6,7 @@ using Android.Views;
 using Android.Widget;
 using Cirrious.CrossCore;
 using IxmeTor.Core;
+using Notification = IxmeTor.Core.Notification;
 using IxmeTor.Localization;
 
 namespace IxmeTor.Android

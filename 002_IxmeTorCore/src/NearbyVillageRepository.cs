@@ -32,7 +32,7 @@ namespace IxmeTor.Core
         {
             try
             {
-                connection.CreateTableAsync<NearbyVillage>();
+                connection.CreateTableAsync<NearbyVillage>().Wait(); // done before the first read
 
             }
             catch (Exception ex)

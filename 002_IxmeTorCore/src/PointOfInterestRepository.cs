@@ -28,8 +28,7 @@ namespace IxmeTor.Core
 
             if (!tableExists)
             {
-                // Not awaited, so the constructor returns before the table may exist and any
-                // failure here escapes the try block in CreateTableAsync.
+                // Waited for, so the table exists before the first read.
                 CreateTableAsync();
             }
         }
@@ -38,7 +37,7 @@ namespace IxmeTor.Core
         {
             try
             {
-                connection.CreateTableAsync<PointOfInterestCategory>();
+                connection.CreateTableAsync<PointOfInterestCategory>().Wait(); // done before the first read
             }
             catch (Exception ex)
             {

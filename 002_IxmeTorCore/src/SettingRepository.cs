@@ -26,7 +26,7 @@ namespace IxmeTor.Core
         {
             try
             {
-                connection.CreateTableAsync<Setting>();
+                connection.CreateTableAsync<Setting>().Wait(); // done before the first read
             }
             catch (Exception ex)
             {

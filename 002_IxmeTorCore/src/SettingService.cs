@@ -34,11 +34,12 @@ namespace IxmeTor.Core
             return Task.Run(async () => await GetCurrentSettingAsync()).Result.LanguageCode;
         }
 
-        public async void SaveCurrentLanguageCode(LanguageCode languageCode)
+        public void SaveCurrentLanguageCode(LanguageCode languageCode)
         {
             Setting setting = Task.Run(async () => await GetCurrentSettingAsync()).Result;
             setting.LanguageCode = languageCode;
-            await settingRepository.SaveSettingAsync(setting);
+            // Waits for the store, so the screens opened next read the new language.
+            Task.Run(() => settingRepository.SaveSettingAsync(setting)).Wait();
         }
 
         public string GetCurrentLanguageCodeString()

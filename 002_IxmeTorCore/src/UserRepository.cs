@@ -26,7 +26,7 @@ namespace IxmeTor.Core
         {
             try
             {
-                connection.CreateTableAsync<User>();
+                connection.CreateTableAsync<User>().Wait(); // done before the first read
             }
             catch (Exception ex)
             {

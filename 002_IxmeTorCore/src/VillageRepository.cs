@@ -26,7 +26,7 @@ namespace IxmeTor.Core
         {
             try
             {
-                connection.CreateTableAsync<Village>();
+                connection.CreateTableAsync<Village>().Wait(); // done before the first read
             }
             catch (Exception ex)
             {

@@ -76,6 +76,12 @@ namespace Android.App
         public Application Application { get; private set; }
         public bool IsFinishing { get; private set; }
         internal bool IsResumed { get; private set; }
+
+        /// <summary>True while the activity is resumed and in front of the user.</summary>
+        public bool HasWindowFocus
+        {
+            get { return IsResumed && !Device.InBackground; }
+        }
         private bool started;
         private bool destroyed;
 
@@ -691,6 +697,12 @@ namespace Android.Content
             return this;
         }
 
+        public Intent PutExtras(Bundle extras)
+        {
+            this.extras.PutAll(extras);
+            return this;
+        }
+
         public bool HasExtra(string name)
         {
             return extras.ContainsKey(name);
@@ -861,6 +873,14 @@ namespace Android.OS
         {
             object value;
             return values.TryGetValue(key, out value) ? value : null;
+        }
+
+        internal void PutAll(Bundle bundle)
+        {
+            foreach (var pair in bundle.values)
+            {
+                values[pair.Key] = pair.Value;
+            }
         }
 
         public void PutString(string key, string value)

@@ -36,6 +36,9 @@ namespace DeviceStandIn
         public static string GcmToken { get; set; } = "standin-gcm-token-0001";
         public static int SdkInt { get; set; } = 26;
 
+        /// <summary>Pool threads the host itself keeps busy (a test runner's), which are no work of the app.</summary>
+        public static int HostBusyThreads { get; set; }
+
         /// <summary>Everything shown to the user, in order: toasts, alerts, dialogs, banners, pages, shares.</summary>
         public static readonly List<string> Shown = new List<string>();
         public static readonly List<AlertDialog> Alerts = new List<AlertDialog>();
@@ -103,10 +106,26 @@ namespace DeviceStandIn
             Post(() => { InBackground = false; Launch(intent); });
         }
 
+        /// <summary>
+        /// Switches the device off: the UI thread ends, the screens, receivers and records are gone (the
+        /// network switch stays), so Start can boot the app again, from a kept data folder too.
+        /// </summary>
         public static void Stop()
         {
             running = false;
             queue.Add(() => { });
+            uiThread?.Join();
+            while (queue.TryTake(out _))
+            {
+            }
+            lock (Activities) { Activities.Clear(); }
+            lock (receivers) { receivers.Clear(); }
+            lock (Shown) { Shown.Clear(); }
+            lock (Notifications) { Notifications.Clear(); }
+            Alerts.Clear();
+            Dialogs.Clear();
+            Crashes.Clear();
+            InBackground = false;
         }
 
         public static void Post(Action action)
@@ -156,7 +175,7 @@ namespace DeviceStandIn
                 ThreadPool.GetAvailableThreads(out available, out io);
                 int own = Thread.CurrentThread.IsThreadPoolThread ? 1 : 0;
                 bool idle = queue.Count == 0 && Volatile.Read(ref busy) == 0 && Volatile.Read(ref pendingWork) == 0 && HttpWatch.InFlight == 0
-                    && ThreadPool.PendingWorkItemCount == 0 && maxWorkers - available <= own;
+                    && ThreadPool.PendingWorkItemCount == 0 && maxWorkers - available <= own + HostBusyThreads;
                 quiet = idle ? quiet + 1 : 0;
                 if (quiet >= 8)
                 {
@@ -220,6 +239,42 @@ namespace DeviceStandIn
             Run(() => CurrentActivity?.OnBackPressed());
         }
 
+        /// <summary>Notifications in the shade, oldest first.</summary>
+        public static readonly List<Notification> Notifications = new List<Notification>();
+
+        /// <summary>Delivers a push as GCM does: the app's listener service gets its data on a worker thread.</summary>
+        public static void Push(IDictionary<string, string> data)
+        {
+            var bundle = new global::Android.OS.Bundle();
+            foreach (var pair in data)
+            {
+                bundle.PutString(pair.Key, pair.Value);
+            }
+            var type = Application.GetType().Assembly.GetTypes().First(t => typeof(global::Android.Gms.Gcm.GcmListenerService).IsAssignableFrom(t));
+            var service = (global::Android.Gms.Gcm.GcmListenerService)Activator.CreateInstance(type, true);
+            service.Attach(Application);
+            service.OnCreate();
+            RunInBackground(() => service.OnMessageReceived("gcm", bundle));
+        }
+
+        internal static void PostNotification(Notification notification)
+        {
+            lock (Notifications) { Notifications.Add(notification); }
+            Record("notification: " + notification.Title + " - " + notification.Text);
+        }
+
+        /// <summary>Taps a notification in the shade: it sends its intent and, when auto-cancel, goes away.</summary>
+        public static void TapNotification(int index)
+        {
+            Notification notification;
+            lock (Notifications) { notification = Notifications[index]; }
+            if (notification.AutoCancel)
+            {
+                lock (Notifications) { Notifications.Remove(notification); }
+            }
+            Post(() => notification.ContentIntent.Send());
+        }
+
         /// <summary>Switches the network and sends the connectivity broadcast.</summary>
         public static void SetNetwork(bool connected)
         {
@@ -240,6 +295,7 @@ namespace DeviceStandIn
 
         private static void Launch(Intent intent)
         {
+            InBackground = false;
             var type = intent.ComponentType;
             var attribute = type.GetCustomAttribute<ActivityAttribute>();
             var top = Activities.LastOrDefault();

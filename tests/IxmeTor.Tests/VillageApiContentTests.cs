@@ -44,7 +44,7 @@ namespace IxmeTor.Tests
             Assert.Equal("Christmas lights on the square", news.Headline);
             Assert.True(news.IsOfficialNews);
             Assert.Equal("Tønder Kommune", news.MunicipalityName);
-            Assert.Equal("https://ixmetor.app.link/lights", news.DefaultLinkToApp);
+            Assert.Equal("https://links.example/lights", news.DefaultLinkToApp);
             Assert.Null(await rest.GetNewsDetailAsync(Guid.Empty.ToString()));
         }
 

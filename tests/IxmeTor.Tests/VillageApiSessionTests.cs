@@ -99,13 +99,13 @@ namespace IxmeTor.Tests
         public async Task LinkServiceAnswersTheSharedLink()
         {
             var rest = await api.SignInAsync("link-device", null);
-            var link = await rest.GetDeepLinkInfo(WebServiceConfigurations.BranchIOWebApiDomainUrl + "?url=https://ixmetor.app.link/dinner&branch_key=key_test");
+            var link = await rest.GetDeepLinkInfo(WebServiceConfigurations.BranchIOWebApiDomainUrl + "?url=https://links.example/dinner&branch_key=key_test");
             Assert.Equal("a79c0271-fdac-41eb-bd8a-40e9ab02b4f0", link.EventId);
             Assert.Null(link.NewsId);
             Assert.Equal("en", link.Language);
             Assert.Equal("11bf2d88-ed7b-4e73-a527-308a67f6a11e", link.SharedVillageId);
-            Assert.Equal("https://ixmetor.app.link/lights",
-                await rest.GetBranchLinkFromIdentityId(WebServiceConfigurations.BranchIOWebApiDomainUrl + "?url=https://ixmetor.app.link/lights&branch_key=key_test"));
+            Assert.Equal("https://links.example/lights",
+                await rest.GetBranchLinkFromIdentityId(WebServiceConfigurations.BranchIOWebApiDomainUrl + "?url=https://links.example/lights&branch_key=key_test"));
         }
     }
 }
