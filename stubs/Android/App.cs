@@ -186,10 +186,17 @@ namespace Android.App
             }
         }
 
+        /// <summary>Its dialogs go with it.</summary>
         internal void PerformDestroy()
         {
             destroyed = true;
+            Device.Dialogs.Where(d => d.Activity == this).ToList().ForEach(d => d.Dismiss());
             OnDestroy();
+        }
+
+        internal void PerformActivityResult(int requestCode, Result resultCode, Intent data)
+        {
+            OnActivityResult(requestCode, resultCode, data);
         }
 
         internal void PerformNewIntent(Intent intent)

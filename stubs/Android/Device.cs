@@ -233,10 +233,21 @@ namespace DeviceStandIn
             }
         }
 
-        /// <summary>Back key: goes to the activity in front.</summary>
+        /// <summary>Back key: cancels the dialog in front when it is cancelable (a non-cancelable one keeps it), else goes to the activity.</summary>
         public static void Back()
         {
-            Run(() => CurrentActivity?.OnBackPressed());
+            Run(() =>
+            {
+                var dialog = Dialogs.LastOrDefault(d => d.Activity == CurrentActivity);
+                if (dialog == null)
+                {
+                    CurrentActivity?.OnBackPressed();
+                }
+                else if (dialog.Dialog.Cancelable)
+                {
+                    dialog.Dismiss();
+                }
+            });
         }
 
         /// <summary>Notifications in the shade, oldest first.</summary>
@@ -318,7 +329,10 @@ namespace DeviceStandIn
                 return;
             }
 
-            top?.PerformPause();
+            if (top != null && top.IsResumed)
+            {
+                top.PerformPause();
+            }
             var activity = (Activity)Activator.CreateInstance(type, true);
             activity.Attach(Application, intent);
             lock (Activities) { Activities.Add(activity); }

@@ -1,5 +1,6 @@
 // Plain stand-in of the Facebook SDK for the device stand-in: no user is signed in, publishing
-// permissions are never granted, and the share dialog records the link content it is shown.
+// permissions are never granted, and the share dialog records the link content it is shown and ends
+// as Facebook's dialog does, with the result Ok to its activity.
 using System;
 using System.Collections.Generic;
 using Android.App;
@@ -161,13 +162,15 @@ namespace Xamarin.Facebook.Share.Model
 
 namespace Xamarin.Facebook.Share.Widget
 {
-    /// <summary>Records what it is asked to share; the user's answer never comes back by itself.</summary>
+    /// <summary>Records what it is asked to share, and then, as Facebook's dialog ends, hands its activity the result Ok.</summary>
     public class ShareDialog : Java.Lang.Object
     {
         public static readonly List<Model.ShareLinkContent> Shared = new List<Model.ShareLinkContent>();
+        private readonly Activity activity;
 
         public ShareDialog(Activity activity)
         {
+            this.activity = activity;
         }
 
         public static bool CanShow(Java.Lang.Class contentType)
@@ -184,6 +187,7 @@ namespace Xamarin.Facebook.Share.Widget
             var link = (Model.ShareLinkContent)content;
             Shared.Add(link);
             Device.Record("facebook share: " + link.ContentTitle + " | " + link.ContentDescription + " | " + link.ContentUrl);
+            Device.Post(() => activity.PerformActivityResult(0, Result.Ok, null));
         }
     }
 }

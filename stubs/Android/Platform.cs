@@ -93,9 +93,17 @@ namespace Android.Graphics
 
     public class Rect : Java.Lang.Object
     {
+        private readonly int left, right;
+
+        internal Rect(int left, int right)
+        {
+            this.left = left;
+            this.right = right;
+        }
+
         public int Width()
         {
-            return 48;
+            return right - left;
         }
     }
 }
@@ -104,7 +112,15 @@ namespace Android.Graphics.Drawables
 {
     public class Drawable : Java.Lang.Object
     {
-        public Rect Bounds { get; } = new Rect();
+        /// <summary>The app's images are blank placeholders: each stands for an icon of 48 px (48 dp at density 1).</summary>
+        internal const int IntrinsicSize = 48;
+
+        public Rect Bounds { get; private set; } = new Rect(0, 0);
+
+        internal void SetBounds(int left, int top, int right, int bottom)
+        {
+            Bounds = new Rect(left, right);
+        }
         public Color? ColorFilter { get; private set; }
 
         public void SetColorFilter(Color color, PorterDuff.Mode mode)

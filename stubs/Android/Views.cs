@@ -76,13 +76,14 @@ namespace Android.Views
             touchListener = listener;
         }
 
-        /// <summary>A tap: the touch listener sees it first, then the click goes out.</summary>
+        /// <summary>A tap at the touch's place: the touch listener sees it first; unless it takes it, the click goes out.</summary>
+        public bool DispatchTouchEvent(MotionEvent e)
+        {
+            return (touchListener != null && touchListener.OnTouch(this, e)) || PerformClick();
+        }
+
         public virtual bool PerformClick()
         {
-            if (touchListener != null && touchListener.OnTouch(this, new MotionEvent(MotionEventActions.Up, 0)))
-            {
-                return true;
-            }
             Click?.Invoke(this, EventArgs.Empty);
             clickListener?.OnClick(this);
             return Click != null || clickListener != null;
@@ -371,6 +372,7 @@ namespace Android.Widget
                     throw new Android.Content.Res.Resources.NotFoundException("Resource ID #0x" + ids[i].ToString("x"));
                 }
                 compoundDrawables[i] = ids[i] == 0 ? null : new Drawable();
+                compoundDrawables[i]?.SetBounds(0, 0, Drawable.IntrinsicSize, Drawable.IntrinsicSize);
             }
         }
 

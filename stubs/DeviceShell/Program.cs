@@ -86,11 +86,12 @@ namespace DeviceShell
                 switch (words[0])
                 {
                     case "screen": Device.Run(() => PrintScreen(output)); break;
-                    case "tap": Device.Run(() => Find(arg, words.Length > 2 ? int.Parse(words[2]) : 0).PerformClick()); break;
+                    case "tap": Device.Run(() => Tap(Find(arg, words.Length > 2 && int.TryParse(words[2], out int n) ? n : 0), words.Last() == "right")); break;
                     case "item": Device.Run(() => ((ListView)Find(arg)).PerformItemClick(int.Parse(words[2]))); break;
                     case "type": Device.Run(() => ((TextView)Find(arg)).Text = string.Join(" ", words.Skip(2))); break;
                     case "menu": Device.Run(() => Menu(arg)); break;
                     case "back": Device.Back(); break;
+                    case "page": Device.Run(() => Page(arg)); break;
                     case "alert": Device.Run(() => { if (arg == "ok") Device.Alerts.Last().PressPositive(); else Device.Alerts.Last().Dismiss(); }); break;
                     case "push": Device.Push(words.Skip(1).Select(w => w.Split('=', 2)).ToDictionary(p => p[0], p => p.Length > 1 ? p[1].Replace('_', ' ').Replace("\\n", "\n") : string.Empty)); break;
                     case "notification": Device.TapNotification(int.Parse(arg)); break;
@@ -142,12 +143,35 @@ namespace DeviceShell
             return children.SelectMany(Walk).Prepend(view);
         }
 
-        /// <summary>The index-th visible view of that id name, front first: dialogs, then the screen (list rows repeat ids).</summary>
-        private static View Find(string name, int index = 0)
+        /// <summary>The visible views, front first: dialogs, then the screen (list rows repeat ids).</summary>
+        private static IEnumerable<View> Visible()
         {
             var roots = Device.Dialogs.Select(d => d.Dialog?.ContentView).Reverse().Append(Device.CurrentActivity?.ContentView).Where(v => v != null);
-            return roots.SelectMany(Walk).Where(v => Name(v) == name && v.Visibility == ViewStates.Visible).ElementAtOrDefault(index)
-                ?? throw new ArgumentException("no view " + name);
+            return roots.SelectMany(Walk).Where(v => v.Visibility == ViewStates.Visible);
+        }
+
+        /// <summary>The index-th visible view of that id name.</summary>
+        private static View Find(string name, int index = 0)
+        {
+            return Visible().Where(v => Name(v) == name).ElementAtOrDefault(index) ?? throw new ArgumentException("no view " + name);
+        }
+
+        /// <summary>A finger's tap on the view: at its left end, or at its right end (where a clear icon sits).</summary>
+        private static void Tap(View view, bool rightEnd)
+        {
+            view.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, rightEnd ? view.Right - 1 : 0));
+        }
+
+        /// <summary>The person on the page in front cancels it: the page calls the app's FinishPayment("fail", its signup id), as the payment page does.</summary>
+        private static void Page(string action)
+        {
+            var page = Visible().OfType<Android.Webkit.WebView>().FirstOrDefault() ?? throw new ArgumentException("no page");
+            if (action != "cancel")
+            {
+                throw new ArgumentException("a person can only cancel the page");
+            }
+            var bridge = page.JavascriptInterfaces["Android"];
+            bridge.GetType().GetMethod("FinishPayment").Invoke(bridge, new object[] { "fail", page.Url.Split('/').Last() });
         }
 
         /// <summary>Selects a visible item of the options menu, or the toolbar's up button ("home").</summary>
@@ -203,7 +227,7 @@ namespace DeviceShell
                 var rows = list.HeaderViews.Concat(list.Rows).ToList();
                 for (int i = 0; i < rows.Count && !closed; i++)
                 {
-                    output.WriteLine("    [" + i + "] " + string.Join(" | ", Walk(rows[i]).Select(State).Where(s => s != null)));
+                    output.WriteLine("    [" + i + "] " + string.Join(" | ", Walk(rows[i]).Where(v => State(v) != null).Select(v => (Name(v) ?? "-") + ": " + State(v))));
                 }
                 return;
             }

@@ -81,11 +81,12 @@ namespace IxmeTor.Tests
         {
             var choice = Boot(null);
             Assert.Contains("screen VillageSelectionActivity", choice);
-            Assert.Contains("[3] \"Toftlund\"", choice);
-            var narrowed = Do("type searchBarView to", "screen");
-            Assert.Contains("[0] \"Bevtoft\"\n    [1] \"Toftlund\"\n  list RightSideMenuDrawer", narrowed);
+            Assert.Contains("[3] lbNameVillage: \"Toftlund\"", choice);
+            var narrowed = Do("type searchBarView to", "tap searchBarView", "screen");
+            Assert.Contains("[0] lbNameVillage: \"Bevtoft\"\n    [1] lbNameVillage: \"Toftlund\"\n  list RightSideMenuDrawer", narrowed);
+            Assert.Contains("searchBarView: \"\"\n  list villageListView\n    [0] lbNameVillage: \"Agerskov\"", Do("tap searchBarView right", "screen"));
 
-            var main = Do("item villageListView 1", "screen");
+            var main = Do("item villageListView 3", "screen");
             Assert.Contains("screen MyVillageActivity", main);
             Assert.Contains("villageNameTextView: \"Toftlund\"\n  weatherTextView: \"4.5° Light rain\"", main);
             Assert.Equal(Device.GcmToken, Mvx.GetSingleton<IUserService>().GetCurrentUser().DeviceToken);
@@ -132,7 +133,7 @@ namespace IxmeTor.Tests
         {
             Boot();
             Assert.Contains("list RightSideMenuDrawer (drawer open)", Do("menu toggle_notification", "screen"));
-            Assert.Contains("[2] \"Notification\" | \"2\"", Do("screen"));
+            Assert.Contains("[2] menu_name: \"Notification\" | menuNotificationText: \"2\"", Do("screen"));
 
             Assert.Contains("(drawer closed)", Do("back", "screen"));
             Assert.Contains("toast: Are you sure you want to close the app?", Do("back"));
@@ -160,18 +161,18 @@ namespace IxmeTor.Tests
         {
             Boot();
             Do("tap buttonVillageNews", "menu toggle_notification", "item RightSideMenuDrawer 5");
-            Assert.Contains("[0] \"Select all\" [on]\n    [1] \"Agerskov\" [on]\n    [2] \"Bevtoft\" [on]", Do("screen"));
-            Assert.Contains("[0] \"Select all\" [off]\n    [1] \"Agerskov\" [off]\n    [2] \"Bevtoft\" [off]", Do("tap switchvillageclustersellectall", "screen"));
-            Assert.Contains("[0] \"Select all\" [off]\n    [1] \"Agerskov\" [on]", Do("tap switchvillageclusterfilter 0", "screen"));
-            Assert.Contains("[0] \"Select all\" [on]", Do("tap switchvillageclusterfilter 1", "screen"));
+            Assert.Contains("[0] switchvillageclustersellectall: \"Select all\" [on]\n    [1] switchvillageclusterfilter: \"Agerskov\" [on]\n    [2] switchvillageclusterfilter: \"Bevtoft\" [on]", Do("screen"));
+            Assert.Contains("[0] switchvillageclustersellectall: \"Select all\" [off]\n    [1] switchvillageclusterfilter: \"Agerskov\" [off]\n    [2] switchvillageclusterfilter: \"Bevtoft\" [off]", Do("tap switchvillageclustersellectall", "screen"));
+            Assert.Contains("[0] switchvillageclustersellectall: \"Select all\" [off]\n    [1] switchvillageclusterfilter: \"Agerskov\" [on]", Do("tap switchvillageclusterfilter 0", "screen"));
+            Assert.Contains("[0] switchvillageclustersellectall: \"Select all\" [on]", Do("tap switchvillageclusterfilter 1", "screen"));
 
             var news = Do("tap switchvillageclusterfilter 1", "tap mButtonOk", "screen");
             Assert.Contains("screen NewsListActivity", news);
-            Assert.Contains("\"New bus times\" | \"Agerskov", news);
+            Assert.Contains("\"New bus times\" | listNews_details: \"Agerskov", news);
 
             Do("menu toggle_notification", "item RightSideMenuDrawer 5", "tap switchvillageclustersellectall", "tap mButtonCanCel");
             Assert.Contains("\"New bus times\"", Do("screen"));
-            Assert.Contains("[1] \"Agerskov\" [on]\n    [2] \"Bevtoft\" [off]", Do("menu toggle_notification", "item RightSideMenuDrawer 5", "screen"));
+            Assert.Contains("[1] switchvillageclusterfilter: \"Agerskov\" [on]\n    [2] switchvillageclusterfilter: \"Bevtoft\" [off]", Do("menu toggle_notification", "item RightSideMenuDrawer 5", "screen"));
         }
 
         [Fact]
@@ -179,8 +180,8 @@ namespace IxmeTor.Tests
         {
             Boot();
             var list = Do("tap buttonVillageNews", "screen");
-            Assert.Contains("[0] \"Handball match on video\" | \"Toftlund", list);
-            Assert.Contains("[1] \"Tønder Kommune\" | \"Christmas lights on the square\"", list);
+            Assert.Contains("[0] listNews_headline: \"Handball match on video\" | listNews_details: \"Toftlund", list);
+            Assert.Contains("[1] OfficialNewsTextView: \"Tønder Kommune\" | listNews_headline: \"Christmas lights on the square\"", list);
             var detail = Do("item itemListView 1", "screen");
             Assert.Contains("newsHeadline: \"Christmas lights on the square\"", detail);
             Assert.Contains("newsDetail: \"The lights go on Saturday at 16.\"", detail);
@@ -190,12 +191,13 @@ namespace IxmeTor.Tests
         public void Events_ListDetailAndShare()
         {
             Boot();
-            Assert.Contains("[1] \"Christmas market\" | \"Tønder Kommune\" | \"Toftlund\"", Do("tap buttonCalendar", "screen"));
+            Assert.Contains("[1] TextView2: \"Christmas market\" | TextView3: \"Tønder Kommune\" | TextView4: \"Toftlund\"", Do("tap buttonCalendar", "screen"));
             var detail = Do("item itemListView 0", "screen");
             Assert.Contains("eventName: \"Christmas dinner\"", detail);
             Assert.Contains("eventPrice: \"150.00 kr.\"", detail);
             Assert.Contains("facebook share: Christmas dinner | Three courses at the village hall. | https://play.google.com/store/apps/details?id=dk.ixmetor",
                 Do("tap buttonShare"));
+            Assert.Equal("EventDetailActivity", Screen());
         }
 
         /// <summary>Opens the sign-up of the event at that row of the event list and fills its form.</summary>
@@ -247,6 +249,13 @@ namespace IxmeTor.Tests
             Assert.Contains("totalTextView: \"Total price 150.00 kr.\"", page);
             Assert.Contains("dialog EPayWebViewDialog\n  webView: page http://api/Payment/<id>", page);
             Assert.Empty(Device.Alerts);
+            Assert.Contains("buttonSendSignup: \"Pay\"\ndialog EPayWebViewDialog", Do("back", "screen"));
+
+            var unpaid = Do("page cancel", "alert ok", "screen");
+            Assert.Contains("alert: Oh no! Something went wrong - An error occurred while trying to sign up.", unpaid);
+            Assert.Contains("screen EventSignupActivity", unpaid);
+            Assert.Empty(Device.Dialogs);
+            Do("tap buttonSendSignup");
 
             var dialog = Device.Dialogs.OfType<EPayWebViewDialog>().Single();
             var bridge = dialog.Dialog.ContentView.FindViewById<WebView>(Resource.Id.webView).JavascriptInterfaces["Android"];
@@ -263,8 +272,8 @@ namespace IxmeTor.Tests
             var map = Do("tap buttonMap", "screen");
             Assert.Equal(3, map.Split("- Toftlund").Length - 1);
             var filter = Do("tap buttonFilter", "tap item_point_of_interest_filter_select_all", "screen");
-            Assert.Contains("[0] \"Select all\" [off]\n    [1] \"Shops\" [off]\n    [2] \"Sights\" [off]\n    [3] \"Sports\" [off]", filter);
-            Assert.Contains("[0] \"Select all\" [on]", Do("tap item_point_of_interest_filter_select_all", "screen"));
+            Assert.Contains("[0] item_point_of_interest_filter_select_all: \"Select all\" [off]\n    [1] item_point_of_interest_swicht_compat: \"Shops\" [off]\n    [2] item_point_of_interest_swicht_compat: \"Sights\" [off]\n    [3] item_point_of_interest_swicht_compat: \"Sports\" [off]", filter);
+            Assert.Contains("[0] item_point_of_interest_filter_select_all: \"Select all\" [on]", Do("tap item_point_of_interest_filter_select_all", "screen"));
 
             var saved = Do("tap item_point_of_interest_swicht_compat 0", "tap point_of_interest_filter_button_ok", "screen");
             Assert.DoesNotContain("Village shop", saved);
@@ -272,7 +281,7 @@ namespace IxmeTor.Tests
 
             var cancelled = Do("tap buttonFilter", "tap item_point_of_interest_swicht_compat 1", "tap point_of_interest_filter_button_cancel", "screen");
             Assert.Contains("Church", cancelled);
-            Assert.Contains("[1] \"Shops\" [off]\n    [2] \"Sights\" [on]", Do("tap buttonFilter", "screen"));
+            Assert.Contains("[1] item_point_of_interest_swicht_compat: \"Shops\" [off]\n    [2] item_point_of_interest_swicht_compat: \"Sights\" [on]", Do("tap buttonFilter", "screen"));
         }
 
         [Fact]
@@ -280,12 +289,12 @@ namespace IxmeTor.Tests
         {
             Boot();
             var list = Do("menu toggle_notification", "item RightSideMenuDrawer 2", "screen");
-            Assert.Contains("[0] \"Christmas lights\" | \"The lights go on Saturday at 16.\"", list);
+            Assert.Contains("[0] notificationTitle: \"Christmas lights\" | notificationDetail: \"The lights go on Saturday at 16.\"", list);
             var detail = Do("item itemListView 1", "screen");
             Assert.Contains("notificationTitle: \"Water off\"\n  notificationDetail: \"No water on Kirkegade Tuesday 9-12.\"", detail);
-            Assert.Contains("[2] \"Notification\" | \"1\"", Do("back", "menu toggle_notification", "screen"));
+            Assert.Contains("[2] menu_name: \"Notification\" | menuNotificationText: \"1\"", Do("back", "menu toggle_notification", "screen"));
             Assert.Contains("newsHeadline: \"Christmas lights on the square\"", Do("back", "item itemListView 0", "screen"));
-            Assert.Contains("[2] \"Notification\" | \"0\"", Do("back", "menu toggle_notification", "screen"));
+            Assert.Contains("[2] menu_name: \"Notification\" | menuNotificationText: \"0\"", Do("back", "menu toggle_notification", "screen"));
         }
     
 
