@@ -128,7 +128,7 @@ namespace IxmeTor.Android
         void SetCurrentLanguage(LanguageCode languageCode)
         {
             Bundle bundleTracking = new Bundle();
-            // Logs the enum name, for example "da", as the language parameter.
+            // Logs the enum name, for example "Danish", as the language parameter.
             bundleTracking.PutString("language", languageCode.ToString());
             firebaseAnalytics.LogEvent("change_language_selection", bundleTracking);
             // The main screen opens once the language is saved, so its texts are in that language.

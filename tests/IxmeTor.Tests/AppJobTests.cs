@@ -104,6 +104,13 @@ namespace IxmeTor.Tests
         }
 
         [Fact]
+        public void PickUp_OpensTheVillagesPageOnThePickUpSite()
+        {
+            Boot();
+            Assert.Contains("opened outside the app: android.intent.action.VIEW http://www.landsbylift.example/toftlund", Do("tap buttonPickUp"));
+        }
+
+        [Fact]
         public void NetworkOffAtStart_ShowsTheLostNetworkAlert_AndItsOkTriesAgain()
         {
             Device.SetNetwork(false);

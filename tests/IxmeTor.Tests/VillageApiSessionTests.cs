@@ -38,7 +38,7 @@ namespace IxmeTor.Tests
             var update = await rest.UpdateUserAsync(user, villages.Single(v => v.Name == "Bevtoft"));
             Assert.True(update.Success);
             Assert.Equal("55.196", update.Village.Latitude);
-            Assert.Equal("Bevtoft Bygade 5, 6541 Bevtoft", update.Village.Landsbylift);
+            Assert.Equal("www.landsbylift.example/bevtoft", update.Village.Landsbylift);
 
             // Each RestService holds its own session: another device sees its own village's news.
             var other = await api.SignInAsync("session-other-device", "Agerskov");
