@@ -121,6 +121,7 @@ namespace Android.Graphics.Drawables
         {
             Bounds = new Rect(left, right);
         }
+
         public Color? ColorFilter { get; private set; }
 
         public void SetColorFilter(Color color, PorterDuff.Mode mode)

@@ -165,11 +165,11 @@ namespace DeviceShell
         /// <summary>The person on the page in front cancels it: the page calls the app's FinishPayment("fail", its signup id), as the payment page does.</summary>
         private static void Page(string action)
         {
-            var page = Visible().OfType<Android.Webkit.WebView>().FirstOrDefault() ?? throw new ArgumentException("no page");
             if (action != "cancel")
             {
                 throw new ArgumentException("a person can only cancel the page");
             }
+            var page = Visible().OfType<Android.Webkit.WebView>().FirstOrDefault() ?? throw new ArgumentException("no page");
             var bridge = page.JavascriptInterfaces["Android"];
             bridge.GetType().GetMethod("FinishPayment").Invoke(bridge, new object[] { "fail", page.Url.Split('/').Last() });
         }
