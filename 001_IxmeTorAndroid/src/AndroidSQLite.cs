@@ -48,9 +48,11 @@ namespace IxmeTor.Android
         /// </summary>
         public bool TableExists<T>()
         {
-            SQLiteConnection SQLiteDB = this.GetConnection();
-            string sts = "SELECT name FROM sqlite_master WHERE type='table' AND name=?";
-            return SQLiteDB.CreateCommand(sts, typeof(T).Name).ExecuteScalar<string>() != null;
+            using (SQLiteConnection SQLiteDB = this.GetConnection())
+            {
+                string sts = "SELECT name FROM sqlite_master WHERE type='table' AND name=?";
+                return SQLiteDB.CreateCommand(sts, typeof(T).Name).ExecuteScalar<string>() != null;
+            }
         }
 
         public bool TableExistsAsync<T>()

@@ -147,14 +147,13 @@ namespace IxmeTor.Android
         {
             if (IsNetworkConnected())
             {
-                // The handler is added before registration starts so the completion event is not
-                // missed; it removes itself once it has run.
-                RegistrationIntentService.RegisteredEventHandler += RegisteredEventHandler;
-
                 // A new GCM registration is requested only when Play Services is present and no
                 // token is stored; otherwise the stored token is used directly.
                 if (IsPlayServicesAvailable() && string.IsNullOrEmpty(GetGCMRegistrationId()))
                 {
+                    // The handler is added before registration starts so the completion event is
+                    // not missed; it removes itself once it has run.
+                    RegistrationIntentService.RegisteredEventHandler += RegisteredEventHandler;
                     RegisterGoogleCloudMessaging();
                 }
                 else
@@ -219,11 +218,11 @@ namespace IxmeTor.Android
         {
             if (IsNetworkConnected())
             {
-                // The continuation runs off the UI thread; when login fails or returns false,
-                // nothing follows and the progress overlay stays up.
+                // The continuation runs off the UI thread; when login fails or returns false, the
+                // progress overlay goes and an alert offers to try again.
                 loginViewModel.LoginAsync(registrationId).ContinueWith(task =>
                 {
-                    if (task != null && task.Result == true)
+                    if (!task.IsFaulted && task.Result == true)
                     {
                         DissmissAlertDialog();
 
@@ -232,9 +231,9 @@ namespace IxmeTor.Android
                         if (this.referringLink != null)
                         {
                             var path = this.referringLink;
-                            // The raw link is appended to the query unencoded; a link holding its
-                            // own query string changes how the request parameters are split.
-                            var urlQueryString = WebServiceConfigurations.BranchIOWebApiDomainUrl + "?url=" + path + "&branch_key=" + branchKey;
+                            // The link is encoded, so one holding its own query string stays one
+                            // request parameter.
+                            var urlQueryString = WebServiceConfigurations.BranchIOWebApiDomainUrl + "?url=" + Uri.EscapeDataString(path) + "&branch_key=" + branchKey;
 
                             villageService.GetDeepLinkInfo(urlQueryString).ContinueWith(t =>
                             {
@@ -277,6 +276,18 @@ namespace IxmeTor.Android
                         {
                             ActivityController.ShowMainScreen(this);
                         }
+                    }
+                    else
+                    {
+                        RunOnUiThread(() =>
+                        {
+                            DissmissAlertDialog();
+                            new AlertDialog.Builder(this, AlertDialog.ThemeHoloLight)
+                                .SetCancelable(false)
+                                .SetMessage(Strings.AlertDialog_Title_Error)
+                                .SetPositiveButton(Strings.Button_TryAgain, (senderAlert, args) => Login(registrationId))
+                                .Show();
+                        });
                     }
                 });
             }
@@ -353,7 +364,7 @@ namespace IxmeTor.Android
                 alert.SetMessage(Strings.Permission_Message_Read_Phone_Stage);
                 alert.SetPositiveButton(Strings.Button_Ok, (senderAlert, args) =>
                 {
-                    InitialLoad();
+                    ActivityCompat.RequestPermissions(this, new String[] { Manifest.Permission.ReadPhoneState }, REQUEST_READ_PHONE_STATE);
                 });
                 RunOnUiThread(() =>
                 {
@@ -385,7 +396,7 @@ namespace IxmeTor.Android
         }
 
         // Codes are matched case-insensitively; anything other than da or de, including null,
-        // becomes English. The save is not awaited.
+        // becomes English. The save is waited for, so the screens opened next read the language.
         void SetApplicationLanguageByLangCode(string lang)
         {
             CultureInfo culture = null;
@@ -410,7 +421,7 @@ namespace IxmeTor.Android
             Thread.CurrentThread.CurrentCulture = culture;
             Thread.CurrentThread.CurrentUICulture = culture;
 
-            languageSettingViewModel.SaveCurrentLanguageAsync(languageCode);
+            languageSettingViewModel.SaveCurrentLanguageAsync(languageCode).Wait();
         }
     }
 }

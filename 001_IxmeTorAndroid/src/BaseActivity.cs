@@ -234,8 +234,14 @@ namespace IxmeTor.Android
 		{
             switch (item.ItemId)
             {
-                // The home button closes the drawer rather than navigating up.
+                // The home button closes the drawer rather than navigating up; a screen without
+                // a drawer (the back-button toolbar) goes back.
                 case global::Android.Resource.Id.Home:
+                    if (mDrawerLayout == null)
+                    {
+                        OnBackPressed();
+                        return true;
+                    }
                     mDrawerLayout.CloseDrawer(mRightSideMenuDrawer);
                     mDrawerToggle.OnOptionsItemSelected(item);
                     return true;

@@ -137,10 +137,17 @@ namespace IxmeTor.Android
 			return view;
 		}
 
+		/// <summary>
+		/// The page's script bridge calls in on a background thread, so the screen is told and the
+		/// dialog closed on the UI thread.
+		/// </summary>
 		public void CloseWebViewDialog(bool isSuccess)
 		{
-			((EPayWebViewDialog.DialogListener)Activity).onFinishDialog(isSuccess);
-			Dismiss();
+			Activity.RunOnUiThread(() =>
+			{
+				((EPayWebViewDialog.DialogListener)Activity).onFinishDialog(isSuccess);
+				Dismiss();
+			});
 		}
 
 		private class MyJavaScriptInterface : Java.Lang.Object

@@ -73,13 +73,13 @@ namespace IxmeTor.Android
                 view = context.LayoutInflater.Inflate(Resource.Layout.item_menu_list, null);
             var menuItem = this[position];
             view.FindViewById<TextView>(Resource.Id.menu_name).Text = menuItem.MenuName;
-			// Reset on every bind because recycled rows may have shown the badge.
+			// Reset on every bind because recycled rows may have shown the badge or hidden the divider.
 			view.FindViewById<TextView>(Resource.Id.menuNotificationText).Visibility = ViewStates.Invisible;
+			view.FindViewById<View>(Resource.Id.viewDevTop).Visibility = ViewStates.Visible;
 
             if (menuItem.Id == 1)
 			{
-				// Rows recycled from Id 1 keep the divider hidden, since no branch makes it
-				// visible again.
+				// The first row has no divider above it.
 				view.FindViewById<View>(Resource.Id.viewDevTop).Visibility = ViewStates.Invisible;
             }
 			else if (menuItem.Id == 2)

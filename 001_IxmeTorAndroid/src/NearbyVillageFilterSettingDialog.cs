@@ -60,23 +60,22 @@ namespace IxmeTor.Android
 			mPointOfInterestFilterSettingViewModel.PropertyChanged += HandlePointOfInterestFilterSettingPropertyChanged;
 
 			mMapViewModel = Mvx.IocConstruct<MapViewModel>();
-			// Subscribes to the filter view model, not mMapViewModel, so HandleMapPropertyChanged
-			// only runs if the filter model raises ListOfPointOfInterest.
-			mPointOfInterestFilterSettingViewModel.PropertyChanged += HandleMapPropertyChanged;
+			// A new list of the map's points reloads the dialog.
+			mMapViewModel.PropertyChanged += HandleMapPropertyChanged;
 
 			// Errors from the load are only logged; successful completion does nothing here.
 			mMapViewModel.LoadPointOfInterestsAsync()
 				.ContinueWith(task => Log.Error("Error", task.Exception.Message), TaskContinuationOptions.OnlyOnFaulted);
 
             mMapViewModel.SyncPointOfInterestCategoriesWithServerAsyc()
-                         .ContinueWith(task => Activity.RunOnUiThread(() => { }));
+                         .ContinueWith(task => Activity?.RunOnUiThread(() => { }));
 		}
 
 		void HandleMapPropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
 			if(e.PropertyName ==nameof(MapViewModel.ListOfPointOfInterest))
 			{
-				Activity.RunOnUiThread(() => BindVillageName());
+				Activity?.RunOnUiThread(() => BindVillageName());
 			}
 		}
 
@@ -90,7 +89,7 @@ namespace IxmeTor.Android
             // thread.
             if (e.PropertyName == nameof(PointOfInterestFilterSettingViewModel.PointOfInterestCategories))
             {
-                Activity.RunOnUiThread(() => LoadData());
+                Activity?.RunOnUiThread(() => LoadData());
             }
 
             if (e.PropertyName == nameof(PointOfInterestFilterSettingViewModel.SelectAll))
@@ -98,7 +97,7 @@ namespace IxmeTor.Android
                 // Set before posting, so it is already true when the switch's CheckedChange fires
                 // from the UI update.
                 selectAllFromEventHandler = true;
-                Activity.RunOnUiThread(() => UpdateViewSelectAll());
+                Activity?.RunOnUiThread(() => UpdateViewSelectAll());
             }
 		}
 
@@ -191,16 +190,15 @@ namespace IxmeTor.Android
 			// The adapter is created once, after categories load; later calls just reattach it.
 			if (mPointOfInterestFilterSettingAdapter == null)
 			{
-				// The continuation is not marshalled to the UI thread, so the adapter is assigned
-				// on the task's thread.
+				// The continuation runs on the UI thread's context, so the adapter is assigned there.
 				mPointOfInterestFilterSettingViewModel.LoadPointOfInterestCategoriesAsync()
 					  .ContinueWith(_ => {
-					if(mPointOfInterestFilterSettingViewModel != null) 
+					if(mPointOfInterestFilterSettingViewModel != null && Activity != null) 
                     {
 						mPointOfInterestFilterSettingAdapter = new PointOfInterestFilterSettingAdapter(Activity, mPointOfInterestFilterSettingViewModel);
                         mListViewPointOfInterestFilterSetting.Adapter = mPointOfInterestFilterSettingAdapter;
 					}
-				});
+				}, TaskScheduler.FromCurrentSynchronizationContext());
 			}
 			else
 			{

@@ -55,13 +55,14 @@ namespace IxmeTor.Android
 		}
 
 		/// <summary>
-		/// Events may come from a background thread, so view work goes through RunOnUiThread.
+		/// Events may come from a background thread, so view work goes through RunOnUiThread; a
+		/// dialog already closed (no activity) leaves them alone.
 		/// </summary>
 		void HandlePointOfInterestFilterSettingPropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
 			if (e.PropertyName == "PointOfInterestCategories")
 			{
-				Activity.RunOnUiThread(() =>
+				Activity?.RunOnUiThread(() =>
 				{
 					LoadData();
 				});
@@ -71,7 +72,7 @@ namespace IxmeTor.Android
 				// The flag is set on the event's thread before the UI update is queued, so the
 				// CheckedChange handler sees it when Checked changes.
 				selectAllFromEventHandler = true;
-				Activity.RunOnUiThread(() =>
+				Activity?.RunOnUiThread(() =>
 				{
 					UpdateViewSelectAll();
 				});
@@ -177,6 +178,12 @@ namespace IxmeTor.Android
 					{
 						Activity.RunOnUiThread(() =>
 						{
+							// A failed save keeps the dialog open with the choice, and says so.
+							if (task.IsFaulted)
+							{
+								Toast.MakeText(context, Strings.AlertDialog_Title_Error, ToastLength.Short).Show();
+								return;
+							}
 							if (mMapViewModel != null)
 							{
 								mMapViewModel.LoadPointOfInterestsAsync();
@@ -194,14 +201,14 @@ namespace IxmeTor.Android
 			if (mPointOfInterestFilterSettingAdapter == null)
 			{
 				// The adapter is built off the UI thread once categories load, and only assigning
-				// it to the list goes through RunOnUiThread.
+				// it to the list goes through RunOnUiThread; a dialog closed by then builds none.
 				mPointOfInterestFilterSettingViewModel.LoadPointOfInterestCategoriesAsync().ContinueWith((_) =>
 				{
-
-					if (mPointOfInterestFilterSettingViewModel != null)
+					var activity = Activity;
+					if (mPointOfInterestFilterSettingViewModel != null && activity != null)
 					{
-						mPointOfInterestFilterSettingAdapter = new PointOfInterestFilterSettingAdapter(Activity, mPointOfInterestFilterSettingViewModel);
-						Activity.RunOnUiThread(() =>
+						mPointOfInterestFilterSettingAdapter = new PointOfInterestFilterSettingAdapter(activity, mPointOfInterestFilterSettingViewModel);
+						activity.RunOnUiThread(() =>
 						{
 							mListViewPointOfInterestFilterSetting.Adapter = mPointOfInterestFilterSettingAdapter;
 						});

@@ -135,6 +135,19 @@ namespace IxmeTor.Android
             }
         }
 
+        /// <summary>
+        /// An empty bar takes the focus style when it gains the focus and the empty style when it
+        /// loses it; text keeps the not-empty style.
+        /// </summary>
+        protected override void OnFocusChanged(bool gainFocus, FocusSearchDirection direction, global::Android.Graphics.Rect previouslyFocusedRect)
+        {
+            base.OnFocusChanged(gainFocus, direction, previouslyFocusedRect);
+            if (Text.Length == 0)
+            {
+                changeSearchBarState(gainFocus ? SearchBarState.focus : SearchBarState.empty);
+            }
+        }
+
         #region View.IOnTouchListener implementation
 
         public bool OnTouch(View v, MotionEvent motionEvent)
@@ -149,9 +162,9 @@ namespace IxmeTor.Android
                 if (GetCompoundDrawables()[DRAWABLE_RIGHT] != null)
                 {
                     var clearButtonWidth = GetCompoundDrawables()[DRAWABLE_RIGHT].Bounds.Width();
-                    var buttonAreaXBegin = this.Right; // right edge of the text view
-                    // The hit zone is the icon width plus 20 pixels left of Right; with a 48 px
-                    // icon and Right 500 it begins at x 432.
+                    var buttonAreaXBegin = this.Width; // right edge of the text view, in the touch's own coordinates
+                    // The hit zone is the icon width plus 20 pixels left of that edge; with a 48 px
+                    // icon and Width 500 it begins at x 432.
                     if (motionEvent.GetX() >= (buttonAreaXBegin - (clearButtonWidth + 20)))
                     {
                         this.Text = "";

@@ -100,9 +100,9 @@ namespace IxmeTor.Android
 					System.Console.WriteLine("HelloFacebook: Success!");
 					if (shareResult.PostId != null)
 					{
-						string title = Parent.GetString(Resource.String.success);
+						string title = GetString(Resource.String.success);
 						string id = shareResult.PostId;
-						string alertMessage = Parent.GetString(Resource.String.successfully_posted_post, id);
+						string alertMessage = GetString(Resource.String.successfully_posted_post, id);
 						ShowAlert(title, alertMessage);
 					}
 				},
@@ -113,7 +113,7 @@ namespace IxmeTor.Android
 				HandleError = shareError =>
 				{
 					System.Console.WriteLine("HelloFacebook: Error: {0}", shareError);
-					var title = Parent.GetString(Resource.String.success);
+					var title = IxmeTor.Localization.Strings.AlertDialog_Title_Error;
 					var alertMessage = shareError.Message;
 					ShowAlert(title, alertMessage);
 				}
@@ -142,7 +142,7 @@ namespace IxmeTor.Android
 
 		private void ShowAlert(string title, string msg, string buttonText = null)
 		{
-			new AlertDialog.Builder(Parent, AlertDialog.ThemeHoloLight)
+			new AlertDialog.Builder(this, AlertDialog.ThemeHoloLight)
 				.SetTitle(title)
 				.SetMessage(msg)
 				.SetPositiveButton(buttonText, (s2, e2) => { })
@@ -222,7 +222,7 @@ namespace IxmeTor.Android
 				description = Intent.GetStringExtra(ShareFacebookDescriptionKey);
 			}
 
-			if (Intent.HasExtra(ShareFacebookDescriptionKey))
+			if (Intent.HasExtra(ShareFacebookContentUrlKey))
 			{
 				url = Intent.GetStringExtra(ShareFacebookContentUrlKey);
 				if (string.IsNullOrEmpty(url))

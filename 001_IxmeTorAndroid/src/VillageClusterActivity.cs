@@ -64,20 +64,18 @@ namespace IxmeTor.Android
 
             SetLanguage();
 
-            // Without a valid cookie, a login is run first and blocks the UI thread; if it fails
-            // the list is never built and the screen stays empty.
+            // Without a valid cookie, a login is run first, off the UI thread; if it fails the
+            // list is never built and the screen stays empty.
             if (!mMyVillageViewModel.CheckCookieAuthen())
             {
                 var registrationId = userService.GetCurrentUser().DeviceToken;
-                var isLoginCompleted = System.Threading.Tasks.Task.Run(async () =>
+                userService.LoginAsync(registrationId).ContinueWith(task => RunOnUiThread(() =>
                 {
-                    return await userService.LoginAsync(registrationId);
-                }).Result;
-
-                if (isLoginCompleted)
-                {
-                    ViewDidLoad();
-                }
+                    if (!task.IsFaulted && task.Result)
+                    {
+                        ViewDidLoad();
+                    }
+                }));
             }
             else
             {
@@ -164,11 +162,11 @@ namespace IxmeTor.Android
 
             if (e.PropertyName == "SelectAll")
             {
-                // The flag is set here but cleared on the UI thread in SetUpSwitchSelectAll, so it
-                // spans the switch change that the update causes.
-                selectAllFromEventHandler = true;
+                // The flag is set and cleared (in SetUpSwitchSelectAll) on the UI thread, so it
+                // spans just the switch change that the update causes.
                 RunOnUiThread(() =>
                 {
+                    selectAllFromEventHandler = true;
                     UpdateViewSelectAll();
                 });
             }
@@ -203,10 +201,15 @@ namespace IxmeTor.Android
             if (mVillageClusterAdapter == null)
             {
                 Analytics.TrackEvent("mVillageClusterAdapter == null " + System.DateTime.Now);
-                nearbyVillageFilterSettingViewModel.LoadNearbyVillagesSettingAsync().ContinueWith(_ =>
+                nearbyVillageFilterSettingViewModel.LoadNearbyVillagesSettingAsync().ContinueWith(task =>
                 {
                     RunOnUiThread(() =>
                     {
+                        if (task.IsFaulted)
+                        {
+                            ShowMessage(Localization.Strings.Global_Data_Missing_Text);
+                            return;
+                        }
                         mVillageClusterAdapter = new VillageClusterAdapter(this, nearbyVillageFilterSettingViewModel);
                         mListViewVillageCluster.Adapter = mVillageClusterAdapter;
                     });
@@ -241,6 +244,12 @@ namespace IxmeTor.Android
             {                
                 RunOnUiThread(() =>
                 {
+                    // A failed save keeps the screen open with the choice, and says so.
+                    if (task.IsFaulted)
+                    {
+                        ShowMessage(Localization.Strings.AlertDialog_Title_Error);
+                        return;
+                    }
                     RefreshViewedName refreshViewed;
                     // Refreshes the screen named by the PreviousActivity extra after saving; a
                     // missing or unknown name skips the refresh but the activity still closes.

@@ -239,12 +239,17 @@ namespace IxmeTor.Core
 
                     // The service call is blocked on a pool thread with .Result, so a failure
                     // there comes out as an AggregateException on the returned task. IsLoading is
-                    // then never reset.
+                    // reset either way.
                     return Task.Factory.StartNew(() =>
                     {
-                        var signupResult = this.villageService.SignupVillageEventAsync(villageEventSignup).Result;
-                        this.IsLoading = false;
-                        return signupResult;
+                        try
+                        {
+                            return this.villageService.SignupVillageEventAsync(villageEventSignup).Result;
+                        }
+                        finally
+                        {
+                            this.IsLoading = false;
+                        }
                     });
                 }
             }

@@ -35,10 +35,10 @@ namespace IxmeTor.Core
             return await Task.Factory.StartNew<string>(() =>
             {
                 var currentVillage = villageService.GetCurrentVillage();
-                // Task.Run keeps the blocking .Result off the caller's context. The result is
-                // never null, so an empty selection gives an empty string.
+                // Task.Run keeps the blocking .Result off the caller's context. A failed lookup
+                // (null) and an empty selection both give an empty string.
                 var idGroup = Task.Run(async () => await nearbyVillageRepository
-                   .GetNearbyVillagesSettingAsync(new Guid(currentVillage.Id))).Result.Where(x => x.IsInclude)
+                   .GetNearbyVillagesSettingAsync(new Guid(currentVillage.Id))).Result?.Where(x => x.IsInclude)
                     .Select(c => c.Id).ToList();
 
                 var str = string.Empty;
@@ -58,10 +58,9 @@ namespace IxmeTor.Core
             return restService.GetNearbyVillagesSettingAsync(currentLanguageId, currentVillageId)
                 .ContinueWith<IList<NearbyVillage>>((task) =>
                 {
-                    // Unlike the server request above, this reads currentVillage.Id with no null
-                    // check, so a null current village fails here.
+                    // As in GetNearbyVillagesSettingAsync, no current village reads under Guid.Empty.
                     var nearModels = Task.Run(async () => await nearbyVillageRepository
-                        .GetNearbyVillagesSettingAsync(new Guid(currentVillage.Id))).Result;
+                        .GetNearbyVillagesSettingAsync(new Guid(currentVillage == null ? Guid.Empty.ToString() : currentVillage.Id))).Result;
 
                     // If either list is null, the merge is skipped and the server list is saved as
                     // it came, carrying whatever IsInclude the server sent.
@@ -97,7 +96,7 @@ namespace IxmeTor.Core
                 if (nearbyVillagesSetting.Count == 0)
                 {
                     var currentVillage = villageService.GetCurrentVillage();
-                    await nearbyVillageRepository.ClearNearbyVillagesSettingAsync(new Guid(currentVillage.Id));
+                    await nearbyVillageRepository.ClearNearbyVillagesSettingAsync(new Guid(currentVillage == null ? Guid.Empty.ToString() : currentVillage.Id));
                 }
                 else
                 {

@@ -85,16 +85,18 @@ namespace IxmeTor.Core
                 // cookies have to be copied out first.
                 using (var client = new FlurlClient().EnableCookies())
                 {
-                    var httpResponseMessage = await url.WithClient(client).PostUrlEncodedAsync(postData);
-                    var stream = await httpResponseMessage.Content.ReadAsStreamAsync();
-                    UserLoginWebServiceResult login = null;
-                    login = stream.ReadJsonFromStream<UserLoginWebServiceResult>();
-                    // The cookies are read from the login client before it is disposed. This is
-                    // the only place the session is captured, and later calls depend on it. The
-                    // save happens only after the body has been read, so a failed post or an
-                    // unreadable body leaves any earlier session in place.
-                    SaveCookies(client.Cookies);
-                    return login;
+                    using (var httpResponseMessage = await url.WithClient(client).PostUrlEncodedAsync(postData))
+                    using (var stream = await httpResponseMessage.Content.ReadAsStreamAsync())
+                    {
+                        UserLoginWebServiceResult login = null;
+                        login = stream.ReadJsonFromStream<UserLoginWebServiceResult>();
+                        // The cookies are read from the login client before it is disposed. This is
+                        // the only place the session is captured, and later calls depend on it. The
+                        // save happens only after the body has been read, so a failed post or an
+                        // unreadable body leaves any earlier session in place.
+                        SaveCookies(client.Cookies);
+                        return login;
+                    }
                 }
             }
             catch (Exception exception)
@@ -460,9 +462,10 @@ namespace IxmeTor.Core
                     ExcludePoiCategoryIds = excludePoiCategoryIds
                 };
 
-                var stream = await this.SetCookiesToUrl(url).PostJsonAsync(postData).ReceiveStream();
-
-                return stream.ReadJsonFromStream<IList<PointOfInterest>>();
+                using (var stream = await this.SetCookiesToUrl(url).PostJsonAsync(postData).ReceiveStream())
+                {
+                    return stream.ReadJsonFromStream<IList<PointOfInterest>>();
+                }
             }
             catch (Exception exception)
             {
@@ -753,19 +756,21 @@ namespace IxmeTor.Core
                 // branchUrl is requested as given, with the session cookies attached. The JSON
                 // "data" fields are mapped onto a DeepLink, and shared_village_id becomes
                 // SharedVillageId.
-                var rawDeepLink = await this.SetCookiesToUrl(branchUrl).GetStreamAsync();
-                var result = rawDeepLink.ReadJsonFromStream<IxmeTor.Core.WebServices.VillageApi.ServiceResults.DeepLinkResult>();
-                IxmeTor.Core.Models.Village.DeepLink deepLink = new Models.Village.DeepLink()
+                using (var rawDeepLink = await this.SetCookiesToUrl(branchUrl).GetStreamAsync())
                 {
-                    Language = result.data.language,
-                    NewsId = result.data.news_id,
-                    EventId = result.data.event_id,
-                    Url = result.data.url,
-                    SharedVillageId = result.data.shared_village_id
-                };
+                    var result = rawDeepLink.ReadJsonFromStream<IxmeTor.Core.WebServices.VillageApi.ServiceResults.DeepLinkResult>();
+                    IxmeTor.Core.Models.Village.DeepLink deepLink = new Models.Village.DeepLink()
+                    {
+                        Language = result.data.language,
+                        NewsId = result.data.news_id,
+                        EventId = result.data.event_id,
+                        Url = result.data.url,
+                        SharedVillageId = result.data.shared_village_id
+                    };
                 
 
-                return deepLink;
+                    return deepLink;
+                }
 
             }
             catch (Exception exception)

@@ -76,10 +76,11 @@ namespace IxmeTor.Core
             if(string.IsNullOrEmpty(currentSetting.SignupPaymentTermsAndConditions))
             {
                 // Returns before the request finishes; the continuation fills in and saves the
-                // terms later on a pool thread.
+                // terms later on a pool thread, into the setting as it is stored by then.
                 restService.GetSignupPaymentTermsAndConditionsAsync(GetCurrentLanguageCodeString()).ContinueWith(task =>
                 {
-                    currentSetting.SignupPaymentTermsAndConditions = task != null ? task.Result : string.Empty; 
+                    currentSetting = Task.Run(async () => await GetCurrentSettingAsync()).Result;
+                    currentSetting.SignupPaymentTermsAndConditions = task.Exception == null ? task.Result : string.Empty; 
                     settingRepository.SaveSettingAsync(currentSetting);
                 });
             }    

@@ -37,7 +37,8 @@ namespace IxmeTor.Core
 
 		public void SaveCurrentVillageAsync(Village village)
 		{
-			villageRepository.SaveVillageAsync(village);
+			// Waits for the store, so a read that follows sees the saved village.
+			Task.Run(() => villageRepository.SaveVillageAsync(village)).Wait();
 		}
 
 

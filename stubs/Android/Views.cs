@@ -11,6 +11,11 @@ using DeviceStandIn;
 
 namespace Android.Views
 {
+    public enum FocusSearchDirection
+    {
+        Down = 130
+    }
+
     public enum ViewStates
     {
         Visible = 0,
@@ -27,6 +32,7 @@ namespace Android.Views
 
     public class View : Java.Lang.Object
     {
+        private static View focused;
         private IOnClickListener clickListener;
         private IOnTouchListener touchListener;
 
@@ -55,8 +61,13 @@ namespace Android.Views
         public int Id { get; set; }
         public Java.Lang.Object Tag { get; set; }
         public ViewStates Visibility { get; set; }
-        public bool IsFocused { get; set; }
-        public int Right { get; set; } = 1080;
+        public int Width { get; set; } = 1080;
+
+        /// <summary>One view holds the focus; a touch in a text field takes it, as on a phone.</summary>
+        public bool IsFocused
+        {
+            get { return focused == this; }
+        }
         public Color? BackgroundColor { get; private set; }
         public ViewGroup.LayoutParams LayoutParameters { get; set; }
         public ViewGroup Parent { get; internal set; }
@@ -79,7 +90,18 @@ namespace Android.Views
         /// <summary>A tap at the touch's place: the touch listener sees it first; unless it takes it, the click goes out.</summary>
         public bool DispatchTouchEvent(MotionEvent e)
         {
+            if (this is Android.Widget.EditText && focused != this)
+            {
+                var previous = focused;
+                focused = this;
+                previous?.OnFocusChanged(false, FocusSearchDirection.Down, null);
+                OnFocusChanged(true, FocusSearchDirection.Down, null);
+            }
             return (touchListener != null && touchListener.OnTouch(this, e)) || PerformClick();
+        }
+
+        protected virtual void OnFocusChanged(bool gainFocus, FocusSearchDirection direction, Rect previouslyFocusedRect)
+        {
         }
 
         public virtual bool PerformClick()

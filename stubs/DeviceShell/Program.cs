@@ -159,7 +159,7 @@ namespace DeviceShell
         /// <summary>A finger's tap on the view: at its left end, or at its right end (where a clear icon sits).</summary>
         private static void Tap(View view, bool rightEnd)
         {
-            view.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, rightEnd ? view.Right - 1 : 0));
+            view.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, rightEnd ? view.Width - 1 : 0));
         }
 
         /// <summary>The person on the page in front cancels it: the page calls the app's FinishPayment("fail", its signup id), as the payment page does.</summary>

@@ -45,15 +45,15 @@ namespace IxmeTor.Tests
             Device.SetNetwork(true);
         }
 
-        /// <summary>Boots the app on a new device of this test (own id and folder) and picks the village unless null.</summary>
-        private string Boot(string village = "Toftlund", [CallerMemberName] string name = null)
+        /// <summary>Boots the app on a new device of this test (own id, unless it has none, and folder) and picks the village unless null.</summary>
+        private string Boot(string village = "Toftlund", bool hasDeviceId = true, [CallerMemberName] string name = null)
         {
             var folder = Path.Combine(AppContext.BaseDirectory, "app-jobs", name);
             if (Directory.Exists(folder))
             {
                 Directory.Delete(folder, true);
             }
-            Device.DeviceId = "job-" + name;
+            Device.DeviceId = hasDeviceId ? "job-" + name : null;
             Shell.Boot(api.BaseUrl, folder);
             return village == null ? Do("screen") : Do("type searchBarView " + village, "item villageListView 0", "screen");
         }
@@ -82,6 +82,9 @@ namespace IxmeTor.Tests
             var choice = Boot(null);
             Assert.Contains("screen VillageSelectionActivity", choice);
             Assert.Contains("[3] lbNameVillage: \"Toftlund\"", choice);
+            // Tapping the empty search bar gives it the focus style: the search icon on its left.
+            Do("tap searchBarView");
+            Assert.NotNull(Device.Run(() => Device.CurrentActivity.FindViewById<SearchBarView>(Resource.Id.searchBarView).GetCompoundDrawables()[0]));
             var narrowed = Do("type searchBarView to", "tap searchBarView", "screen");
             Assert.Contains("[0] lbNameVillage: \"Bevtoft\"\n    [1] lbNameVillage: \"Toftlund\"\n  list RightSideMenuDrawer", narrowed);
             Assert.Contains("searchBarView: \"\"\n  list villageListView\n    [0] lbNameVillage: \"Agerskov\"", Do("tap searchBarView right", "screen"));
@@ -91,6 +94,16 @@ namespace IxmeTor.Tests
             Assert.Contains("villageNameTextView: \"Toftlund\"\n  weatherTextView: \"4.5° Light rain\"", main);
             Assert.Equal(Device.GcmToken, Mvx.GetSingleton<IUserService>().GetCurrentUser().DeviceToken);
             Assert.Equal("Toftlund", Mvx.GetSingleton<IVillageService>().GetCurrentVillage().Name);
+        }
+
+        [Fact]
+        public void FirstStart_ALoginTheServerRefuses_TakesTheProgressAway_AndOffersToTryAgain()
+        {
+            // A phone without an id (no MEID) is refused by the server.
+            var refused = Boot(null, hasDeviceId: false);
+            Assert.Contains("alert: Oh no! Something went wrong [Try again]", refused);
+            Assert.False(AndroidHUD.AndHUD.Shared.CurrentDialog.IsShowing);
+            Assert.Contains("alert: Oh no! Something went wrong", Do("alert ok"));
         }
 
         [Fact]
@@ -348,7 +361,10 @@ namespace IxmeTor.Tests
         public void Link_KeepsTheChosenVillage_AndAnUnknownLinkOpensTheMainScreen()
         {
             Boot();
-            Assert.Contains("newsHeadline: \"Christmas lights on the square\"", Do("tap buttonMap", "link https://links.example/lights", "screen"));
+            var lights = Do("tap buttonMap", "link https://links.example/lights", "screen");
+            Assert.Contains("newsHeadline: \"Christmas lights on the square\"", lights);
+            // The link's language is saved before its screen opens.
+            Assert.Contains("toolbarTitle: \"Nyheder\"", lights);
             Assert.Equal("Toftlund", Mvx.GetSingleton<IVillageService>().GetCurrentVillage().Name);
             Assert.Contains("screen MyVillageActivity\n  menu: toggle_notification\n  toolbarTitle: \"Hjem\"", Do("link https://links.example/unknown", "screen"));
         }

@@ -1,7 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
+using System.Net.Http;
+using System.Threading.Tasks;
 using IxmeTor.Core;
 using IxmeTor.Localization;
 using Xunit;
@@ -13,9 +16,9 @@ namespace IxmeTor.Tests
     /// </summary>
     public class CoreRulesTests
     {
-        private static EventSignupEntryViewModel SignupForm(decimal? price, bool isFree)
+        private static EventSignupEntryViewModel SignupForm(decimal? price, bool isFree, IVillageService villageService = null)
         {
-            return new EventSignupEntryViewModel(null)
+            return new EventSignupEntryViewModel(villageService)
             {
                 EventDetail = new VillageEventDetail { Id = "e1", SignupPrice = price, IsFreeSignup = isFree }
             };
@@ -51,6 +54,28 @@ namespace IxmeTor.Tests
 
             Assert.True(form.IsValidParticipantName && form.IsValidEmail && form.IsValidPhoneNumber
                 && form.IsValidNumberOfPeople && form.IsValidAcceptTermsAndConditions);
+        }
+
+        [Fact]
+        public async Task ASignupThatFailsEndsTheLoading()
+        {
+            // The form builds its signup through the app's container.
+            if (Cirrious.CrossCore.IoC.MvxSimpleIoCContainer.Instance == null)
+            {
+                Cirrious.CrossCore.IoC.MvxSimpleIoCContainer.Initialize();
+            }
+            var offline = StoreTests.Fake<IVillageService>.Create((name, args) => Task.FromException<SignupEventResultDto>(new HttpRequestException("offline")));
+            var form = SignupForm(null, true, offline);
+            form.ParticipantName = "Anna";
+            form.ParticipantEmail = "anna@example.dk";
+            form.ParticipantPhoneNumber = "12345678";
+            form.NumberOfPeopleToSignup = "2";
+            form.AcceptTermsAndConditions = true;
+
+            var signup = form.SignupVillageEventAsync();
+            Assert.NotNull(signup);
+            await Assert.ThrowsAnyAsync<Exception>(() => signup);
+            Assert.False(form.IsLoading);
         }
 
         [Fact]

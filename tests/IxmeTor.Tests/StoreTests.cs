@@ -50,7 +50,7 @@ namespace IxmeTor.Tests
             Mvx.RegisterSingleton<IRestService>(Fake<IRestService>.Create((name, args) => Server[name](args)));
             Mvx.RegisterSingleton<IDeviceService>(Fake<IDeviceService>.Create((name, args) => name == "GetMobileDeviceId" ? "mobile-1" : name == "GetDeviceOS" ? "Android" : string.Empty));
 
-            // The repositories create their tables without waiting; the store is ready once all exist.
+            // The repositories create their tables when first built; the store is ready once all exist.
             Mvx.GetSingleton<IUserService>();
             Mvx.GetSingleton<INearbyVillageService>();
             Mvx.GetSingleton<IPointOfInterestService>();
@@ -131,6 +131,12 @@ namespace IxmeTor.Tests
             await viewModel.SaveNearbyVillagesSetting();
             Assert.All(await nearbyVillageService.GetNearbyVillagesSettingAsync(), v => Assert.True(v.IsInclude));
             Assert.Equal(3, (await nearbyVillageService.GetNearbyVillagesSettingAsString()).Split(',').Length);
+
+            // Without a current village the sync still stores the server's list.
+            await Mvx.GetSingleton<IVillageService>().ClearCurrentVillageAsync();
+            Server["GetNearbyVillagesSettingAsync"] = args => Task.FromResult<IList<NearbyVillage>>(new List<NearbyVillage> { Nearby(added, false, home) });
+            await nearbyVillageService.SyncNearbyVillagesSettingWithServerAsyc();
+            Assert.Single(await Mvx.GetSingleton<INearbyVillageRepository>().GetNearbyVillagesSettingAsync(home));
         }
 
         [Fact]
