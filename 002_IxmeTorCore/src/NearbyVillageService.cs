@@ -58,9 +58,8 @@ namespace IxmeTor.Core
             return restService.GetNearbyVillagesSettingAsync(currentLanguageId, currentVillageId)
                 .ContinueWith<IList<NearbyVillage>>((task) =>
                 {
-                    // As in GetNearbyVillagesSettingAsync, no current village reads under Guid.Empty.
-                    var nearModels = Task.Run(async () => await nearbyVillageRepository
-                        .GetNearbyVillagesSettingAsync(new Guid(currentVillage == null ? Guid.Empty.ToString() : currentVillage.Id))).Result;
+                    // The stored switches of the current village (none selected: under Guid.Empty).
+                    var nearModels = Task.Run(async () => await GetNearbyVillagesSettingAsync()).Result;
 
                     // If either list is null, the merge is skipped and the server list is saved as
                     // it came, carrying whatever IsInclude the server sent.
