@@ -100,7 +100,7 @@ namespace IxmeTor.Android
 
             // Up to API 25 the phone-state permission is checked first, since the id lookup may
             // need it; newer versions load straight away.
-            if ((int)Build.VERSION.SdkInt <= 25)
+            if (Build.VERSION.SdkInt <= BuildVersionCodes.NMr1)
             {
                 CheckPermission();
             }

@@ -460,23 +460,23 @@ namespace IxmeTor.Android
         {
             switch (position)
             {
-                case 1:
+                case SideMenuBuilder.HomeId:
 					ActivityController.OpenMainScreen(this);
                     break;
 
-                case 2:
+                case SideMenuBuilder.NotificationId:
                     ActivityController.OpenNotificationListScreen(this);
                     break;
 
-                case 3:
+                case SideMenuBuilder.VillageSelectionId:
                     ActivityController.OpenVillageSelectionScreen(this, true);
                     break;
 
-                case 4:
+                case SideMenuBuilder.LanguageId:
                     ActivityController.OpenLanguageSettingScreen(this);
                     break;
 
-                case 5:
+                case SideMenuBuilder.NearbyVillagesId:
                     ActivityController.OpenClusterSettingScreen(this);
                     break;
 

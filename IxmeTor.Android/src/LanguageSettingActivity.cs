@@ -101,7 +101,7 @@ namespace IxmeTor.Android
 
             Bundle bundleTracking = new Bundle();
             // The screen name is cut to 36 characters before logging.
-            bundleTracking.PutString("screen", StringExtensions.LimitChar(Strings.LanguageSetting_Title, 36));
+            bundleTracking.PutString("screen", StringExtensions.LimitChar(Strings.LanguageSetting_Title, FirebaseConstants.VALUE_LENGTH));
             firebaseAnalytics.LogEvent("view_language_selection", bundleTracking);
         }
 

@@ -55,7 +55,7 @@ namespace IxmeTor.Android
             {
 				foreach (var item in menuItems)
                 {
-					if (item.Id == 2)
+					if (item.Id == SideMenuBuilder.NotificationId)
 					{
 						item.BageNumber = Convert.ToString(badgNumber);
 
@@ -77,12 +77,12 @@ namespace IxmeTor.Android
 			view.FindViewById<TextView>(Resource.Id.menuNotificationText).Visibility = ViewStates.Invisible;
 			view.FindViewById<View>(Resource.Id.viewDevTop).Visibility = ViewStates.Visible;
 
-            if (menuItem.Id == 1)
+            if (menuItem.Id == SideMenuBuilder.HomeId)
 			{
 				// The first row has no divider above it.
 				view.FindViewById<View>(Resource.Id.viewDevTop).Visibility = ViewStates.Invisible;
             }
-			else if (menuItem.Id == 2)
+			else if (menuItem.Id == SideMenuBuilder.NotificationId)
 			{//Notification section
 				view.FindViewById<TextView>(Resource.Id.menuNotificationText).Visibility = ViewStates.Visible;
 				// An empty badge keeps whatever text the layout or a recycled row already had.

@@ -87,8 +87,8 @@ namespace IxmeTor.Android
 			var dialog = Dialog;
 			if (dialog != null)
 			{
-				var width = -1; // ViewGroup.LayoutParams.MatchParent
-				var height = -1; // ViewGroup.LayoutParams.MatchParent
+				var width = ViewGroup.LayoutParams.MatchParent;
+				var height = ViewGroup.LayoutParams.MatchParent;
 				dialog.Window.SetLayout(width, height);
 
 				dialog.Window.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));

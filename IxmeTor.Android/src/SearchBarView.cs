@@ -99,7 +99,7 @@ namespace IxmeTor.Android
             {
                 layoutParameters.Width = ViewGroup.LayoutParams.MatchParent;
             }
-            SetCompoundDrawablesWithIntrinsicBounds(2130837654, 0, 0, 0);
+            SetCompoundDrawablesWithIntrinsicBounds(Resource.Drawable.ic_search, 0, 0, 0);
         }
 
         void setStyleForNotEmpty()
@@ -111,7 +111,7 @@ namespace IxmeTor.Android
             }
             // The drawable sits in the right slot, which is the slot OnTouch checks for the clear
             // button.
-            SetCompoundDrawablesWithIntrinsicBounds(0, 0, 2130837653, 0);
+            SetCompoundDrawablesWithIntrinsicBounds(0, 0, Resource.Drawable.ic_clear_search, 0);
         }
 
         protected override void OnTextChanged(Java.Lang.ICharSequence charSequence, int start, int lengthBefore, int lengthAfter)

@@ -909,7 +909,8 @@ namespace Android.OS
     public enum BuildVersionCodes
     {
         LollipopMr1 = 22,
-        M = 23
+        M = 23,
+        NMr1 = 25
     }
 
     public static class Build
