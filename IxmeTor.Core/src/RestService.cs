@@ -88,8 +88,7 @@ namespace IxmeTor.Core
                     using (var httpResponseMessage = await url.WithClient(client).PostUrlEncodedAsync(postData))
                     using (var stream = await httpResponseMessage.Content.ReadAsStreamAsync())
                     {
-                        UserLoginWebServiceResult login = null;
-                        login = stream.ReadJsonFromStream<UserLoginWebServiceResult>();
+                        var login = stream.ReadJsonFromStream<UserLoginWebServiceResult>();
                         // The cookies are read from the login client before it is disposed. This is
                         // the only place the session is captured, and later calls depend on it. The
                         // save happens only after the body has been read, so a failed post or an
@@ -264,7 +263,7 @@ namespace IxmeTor.Core
                     // An entity whose Id is missing, empty, or the all-zero Guid text is treated
                     // as not found. In each of those cases the method returns null and does not
                     // throw.
-                    if (result != null && !string.IsNullOrEmpty(result.Id) && result.Id.ToString() != Guid.Empty.ToString())
+                    if (result != null && !string.IsNullOrEmpty(result.Id) && result.Id != Guid.Empty.ToString())
                     {
                         return result;
                     }
@@ -431,7 +430,7 @@ namespace IxmeTor.Core
                     var result = stream.ReadJsonFromStream<Notification>();
                     // Applies the same not-found rule to the notification history id. A missing,
                     // empty or all-zero Guid id gives null.
-                    if (result != null && !string.IsNullOrEmpty(result.NotificationHistoryId) && result.NotificationHistoryId.ToString() != Guid.Empty.ToString())
+                    if (result != null && !string.IsNullOrEmpty(result.NotificationHistoryId) && result.NotificationHistoryId != Guid.Empty.ToString())
                     {
                         return result;
                     }
@@ -487,7 +486,7 @@ namespace IxmeTor.Core
                 {
                     var result = stream.ReadJsonFromStream<PointOfInterestDetail>();
                     // Applies the same not-found rule to the point of interest id.
-                    if (result != null && !string.IsNullOrEmpty(result.PointOfInterestId) && result.PointOfInterestId.ToString() != Guid.Empty.ToString())
+                    if (result != null && !string.IsNullOrEmpty(result.PointOfInterestId) && result.PointOfInterestId != Guid.Empty.ToString())
                     {
                         return result;
                     }
@@ -566,7 +565,7 @@ namespace IxmeTor.Core
                 {
                     var result = stream.ReadJsonFromStream<VillageEventDetail>();
                     // Applies the same not-found rule to the event id.
-                    if (result != null && !string.IsNullOrEmpty(result.Id) && result.Id.ToString() != Guid.Empty.ToString())
+                    if (result != null && !string.IsNullOrEmpty(result.Id) && result.Id != Guid.Empty.ToString())
                     {
                         return result;
                     }
@@ -595,7 +594,7 @@ namespace IxmeTor.Core
             }
             catch (Exception)
             {
-                return await Task.FromResult<IList<PointOfInterestCategory>>(null);
+                return null;
             }
         }
 
@@ -636,7 +635,7 @@ namespace IxmeTor.Core
             }
             catch (Exception)
             {
-                return await Task.FromResult<IList<NearbyVillage>>(null);
+                return null;
             }
         }
 
@@ -697,23 +696,23 @@ namespace IxmeTor.Core
 
         public async Task<string> GetSignupPaymentTermsAndConditionsAsync(string languageCode)
         {
-            var url = string.Empty;
+            var termsAndConditions = string.Empty;
 
             try
             {
-                var urlDownLoadLink = VillageApiUrl
+                var url = VillageApiUrl
                                                .AppendPathSegment("VillageQuery")
                                                .AppendPathSegment("GetSignupPaymentTermAndCondition")
                                                .SetQueryParam("language", languageCode);
-                using (var stream = await this.SetCookiesToUrl(urlDownLoadLink).GetStreamAsync())
+                using (var stream = await this.SetCookiesToUrl(url).GetStreamAsync())
                 {
                     var result = stream.ReadJsonFromStream<SignupPaymentTermsAndConditionsResult>();
                     // An empty terms value returns string.Empty, not null.
                     if (!string.IsNullOrEmpty(result.TermAndCondition))
                     {
-                        url = result.TermAndCondition;
+                        termsAndConditions = result.TermAndCondition;
                     }
-                    return url;
+                    return termsAndConditions;
                 }
             }
             catch (Exception exception)
