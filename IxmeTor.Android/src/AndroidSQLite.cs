@@ -48,10 +48,10 @@ namespace IxmeTor.Android
         /// </summary>
         public bool TableExists<T>()
         {
-            using (SQLiteConnection SQLiteDB = this.GetConnection())
+            using (SQLiteConnection sqliteDB = this.GetConnection())
             {
-                string sts = "SELECT name FROM sqlite_master WHERE type='table' AND name=?";
-                return SQLiteDB.CreateCommand(sts, typeof(T).Name).ExecuteScalar<string>() != null;
+                string sql = "SELECT name FROM sqlite_master WHERE type='table' AND name=?";
+                return sqliteDB.CreateCommand(sql, typeof(T).Name).ExecuteScalar<string>() != null;
             }
         }
 
@@ -59,10 +59,10 @@ namespace IxmeTor.Android
         {
             SQLiteAsyncConnection sqliteDB = this.GetAsyncConnection();
 
-            string sts = "SELECT name FROM sqlite_master WHERE type='table' AND name=?";
+            string sql = "SELECT name FROM sqlite_master WHERE type='table' AND name=?";
             // Blocks on the async query with .Result, so calling this from the UI thread stalls it
             // until SQLite answers.
-            var tableExist = sqliteDB.ExecuteScalarAsync<string>(sts, typeof(T).Name).Result;
+            var tableExist = sqliteDB.ExecuteScalarAsync<string>(sql, typeof(T).Name).Result;
             if (tableExist != null)
                 return true;
             return false;

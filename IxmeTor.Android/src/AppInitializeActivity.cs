@@ -254,10 +254,10 @@ namespace IxmeTor.Android
                                     // exists, so an existing choice is never replaced by a link.
                                     if (village == null)
                                     {
-                                        var selectResult = System.Threading.Tasks.Task.Run(async () =>
+                                        System.Threading.Tasks.Task.Run(async () =>
                                         {
                                             return await villageSelectionViewModel.SelectVillageBySharedVillageIdAsync(villages, deeplink.SharedVillageId);
-                                        }).Result;
+                                        }).Wait();
                                     }
 
                                     DissmissAlertDialog();

@@ -550,7 +550,7 @@ namespace IxmeTor.Android
 			{
 				// mContext must be the application object. The parameterless constructor leaves it
 				// null, so an instance the system creates through it would fail this cast.
-				global::Android.App.Activity currentActivity = (global::Android.App.Activity)((ApplicationController)mContext).GetCurrentActivity();
+				global::Android.App.Activity currentActivity = ((ApplicationController)mContext).GetCurrentActivity();
 
                 // The banner is suppressed while the village selection screen is in front. The
                 // current activity is read from the application controller at receive time, so the

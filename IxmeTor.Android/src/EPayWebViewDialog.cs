@@ -75,12 +75,12 @@ namespace IxmeTor.Android
 
 		public static EPayWebViewDialog NewInstance(Bundle bundle)
 		{
-			EPayWebViewDialog _DialogFragment = new EPayWebViewDialog
+			EPayWebViewDialog dialogFragment = new EPayWebViewDialog
 			{
 				Arguments = bundle
 			};
-			_DialogFragment.SetStyle(DialogFragmentStyle.NoTitle, 0);
-			return _DialogFragment;
+			dialogFragment.SetStyle(DialogFragmentStyle.NoTitle, 0);
+			return dialogFragment;
 		}
 
 		public override void OnCreate(Bundle savedInstanceState)

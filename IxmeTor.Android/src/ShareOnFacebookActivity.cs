@@ -67,7 +67,7 @@ namespace IxmeTor.Android
 			// Init callback manager  
 			callbackManager = Xamarin.Facebook.CallbackManagerFactory.Create();
 
-			var LoginCallback = new FacebookCallback<Xamarin.Facebook.Login.LoginResult>
+			var loginCallback = new FacebookCallback<Xamarin.Facebook.Login.LoginResult>
 			{
 				HandleSuccess = loginResult =>
 				{
@@ -91,7 +91,7 @@ namespace IxmeTor.Android
 				}
 			};
 
-			Xamarin.Facebook.Login.LoginManager.Instance.RegisterCallback(callbackManager, LoginCallback);
+			Xamarin.Facebook.Login.LoginManager.Instance.RegisterCallback(callbackManager, loginCallback);
 
 			shareCallback = new FacebookCallback<Xamarin.Facebook.Share.SharerResult>
 			{

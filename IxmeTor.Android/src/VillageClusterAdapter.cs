@@ -20,11 +20,11 @@ namespace IxmeTor.Android
         private NearbyVillageFilterSettingViewModel viewModel;
         private Color disableSwitchButtonColor;
         private IDictionary<int, View> mRowsDictionary;
-        public VillageClusterAdapter(Activity context, NearbyVillageFilterSettingViewModel villageSelectionViewModel) : base()
+        public VillageClusterAdapter(Activity context, NearbyVillageFilterSettingViewModel nearbyVillageFilterSettingViewModel) : base()
         {
             this.context = context;
-            this.villages = villageSelectionViewModel.NearbyVillagesSetting;
-            this.viewModel = villageSelectionViewModel;
+            this.villages = nearbyVillageFilterSettingViewModel.NearbyVillagesSetting;
+            this.viewModel = nearbyVillageFilterSettingViewModel;
             this.disableSwitchButtonColor = Color.ParseColor(context.GetString(Resource.Color.POIFilterSettingButtonDisableColor));            
             mRowsDictionary = new Dictionary<int, View>();
         }

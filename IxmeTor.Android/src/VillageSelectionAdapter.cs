@@ -66,9 +66,9 @@ namespace IxmeTor.Android
             if (view == null)
                 view = activity.LayoutInflater.Inflate(Resource.Layout.item_village_name, null);
             
-            var name = this[position];
-            view.FindViewById<TextView>(Resource.Id.lbNameVillage).Text= name.Name;
-            if (viewModel.CheckIsCurrentVillage(name))
+            var village = this[position];
+            view.FindViewById<TextView>(Resource.Id.lbNameVillage).Text= village.Name;
+            if (viewModel.CheckIsCurrentVillage(village))
             {
                 view.SetBackgroundColor(activity.Resources.GetColor(Resource.Color.villageSelectedBackground));
             }
