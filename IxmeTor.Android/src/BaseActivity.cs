@@ -611,7 +611,7 @@ namespace IxmeTor.Android
         /// <summary>
         /// This number is used as a menu item id.
         /// </summary>
-        public const int MENU_HOME_ID = 16908332;
+        public const int MENU_HOME_ID = global::Android.Resource.Id.Home;
 
 		public const string Notification_Badge_key = "badge";
 		public const string IsOpenFromNotification_Key = "isOpenFromNotification";
